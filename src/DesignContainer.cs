@@ -20,6 +20,7 @@ namespace StampaDesigner
 		private string filename;
 		private Stampa.ReportDocument theDocument;
 		private Stampa.ICustomPaint[] objects;
+		private Stampa.Section shownSection;
 		private Hashtable sectionSelections = new Hashtable();
 		private IServiceProvider mainServiceProvider;
 		private System.Collections.ArrayList parameters;
@@ -67,6 +68,7 @@ namespace StampaDesigner
 			this.Document = document;
 
 			this.designPane.SetObjects( this.Sections[this.sectionIndex].Objects, this.theDocument.DefaultPageSettings);
+			this.shownSection = this.CurrentSection;
 
 			this.sectionCounter.Maximum = (decimal)this.Sections.Length;
 
@@ -235,7 +237,7 @@ namespace StampaDesigner
 				this.theDocument = value;
 				this.theDocument.OnMarginsChanged += new MarginsChangedHandler(this.RepeatAlignments);
 				this.theDocument.OnPageSizeChanged += new PageSizeChangedHandler(this.ResizeDesignPane);
-				this.theDocument.OnPageLayoutChanged += new PageLayoutChangedHandler(this.RepeatAlignments);
+				this.theDocument.OnPageLayoutChanged += new PageLayoutChangedHandler(this.ResizeDesignPane);
 				
 				this.designPane.SetSize(this.theDocument.DefaultPageSettings);
 				this.designPane.SetObjects(this.objects, this.theDocument.DefaultPageSettings);
@@ -279,12 +281,14 @@ namespace StampaDesigner
 		{
 			set
 				{
-					// The outgoing section's selection must be saved before sectionIndex changes,
-					// because CurrentSection reads that index.
-					if(this.CurrentSection!=null)
-						this.sectionSelections[this.CurrentSection] = this.designPane.Selection;
+					// The outgoing section is the one shown, not the one at sectionIndex: add,
+					// insert, move and delete change the list before they switch. A deleted
+					// section keeps no selection.
+					if(this.theDocument.Sections.Contains(this.shownSection))
+						this.sectionSelections[this.shownSection] = this.designPane.Selection;
 
 					this.sectionIndex = value;
+					this.shownSection = this.CurrentSection;
 
 					this.designPane.SetObjects( this.Sections[this.sectionIndex].Objects, this.theDocument.DefaultPageSettings);
 

@@ -63,7 +63,7 @@ namespace StampaDesigner
 			else
 			{
 				FileIOPermission permission = new FileIOPermission(PermissionState.None);
-				permission.AddPathList(FileIOPermissionAccess.Read | FileIOPermissionAccess.Write, @"C:\Documents and Settings\All Users\Application Data\Microsoft\Crypto\RSA\MachineKeys");
+				permission.AddPathList(FileIOPermissionAccess.Read | FileIOPermissionAccess.Write, Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\Microsoft\Crypto\RSA\MachineKeys");
 				CspParameters parameters = new CspParameters();
 				parameters.KeyContainerName = "Stampa User";
 				parameters.Flags = CspProviderFlags.UseMachineKeyStore;
