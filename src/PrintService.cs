@@ -14,9 +14,9 @@ namespace StampaDesigner
 
 			try
 			{
-				// Reading Bounds throws when no printer is installed; checked once, at
-				// construction.
-				Rectangle bounds = pageSettings.Bounds;
+				// Reading the paper size throws when no printer is installed (Bounds doesn't under
+				// Mono); checked once, at construction.
+				PaperSize paperSize = pageSettings.PaperSize;
 
 				installed = true;
 			}
