@@ -531,8 +531,9 @@ namespace StampaDesigner
 
 
 				g.FillRectangle(Brushes.White,0,0,image.Width,image.Height);
-				g.PageScale = scaleNum;
+				// The unit is set first: libgdiplus resets the scale when the unit is set.
 				g.PageUnit = GraphicsUnit.Pixel;
+				g.PageScale = scaleNum;
 
 				foreach(ICustomPaint obj in section.Objects)
 					obj.Paint(g);

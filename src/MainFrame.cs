@@ -389,6 +389,16 @@ namespace StampaDesigner
 			dialog.Filter = "XSL-FO files (*.fo)|*.fo";
 			if(dialog.ShowDialog(this) == DialogResult.OK)
 				File.WriteAllText(dialog.FileName, (string)new XSLFOSerializer().Serialize(this.designContainer.Document));
+			this.RewindTables();
+		}
+
+		/// <summary>
+		/// Export and printing leave each table at its last page of rows; the pane shows the first.
+		/// </summary>
+		private void RewindTables()
+		{
+			this.designContainer.Document.StartPrinting();
+			this.designContainer.DesignPane.Invalidate();
 		}
 
 		private void printPreviewItem_Click(object sender, System.EventArgs e)
@@ -396,6 +406,7 @@ namespace StampaDesigner
 			PrintPreviewDialog dialog = new PrintPreviewDialog();
 			dialog.Document = this.designContainer.Document;
 			dialog.ShowDialog(this);
+			this.RewindTables();
 		}
 
 		private void exitItem_Click(object sender, System.EventArgs e)

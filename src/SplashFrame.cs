@@ -104,8 +104,9 @@ namespace StampaDesigner
 		static private void timer_Tick(object sender, System.EventArgs e)
 		{
 			timer.Enabled = false;
-			// BeginInvoke runs Close on the splash thread that owns the form.
-			instance.BeginInvoke(new EmptyDelegate(instance.Close));
+			// BeginInvoke ends the message loop of the splash thread that owns the form, which
+			// closes it; a plain Close leaves Mono's modal loop waiting for another message.
+			instance.BeginInvoke(new EmptyDelegate(Application.ExitThread));
 			splashThread = null;
 			instance = null;
 		}
