@@ -531,9 +531,9 @@ namespace StampaDesigner
 
 
 				g.FillRectangle(Brushes.White,0,0,image.Width,image.Height);
-				// The unit is set first: libgdiplus resets the scale when the unit is set.
+				// A scale transform rather than PageScale, which libgdiplus ignores.
+				g.ScaleTransform(scaleNum, scaleNum);
 				g.PageUnit = GraphicsUnit.Pixel;
-				g.PageScale = scaleNum;
 
 				foreach(ICustomPaint obj in section.Objects)
 					obj.Paint(g);
