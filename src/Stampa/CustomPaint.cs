@@ -39,16 +39,10 @@ namespace Stampa
 			set
 			{
 				this.horizontalAlignment = value;
-				Margins m;
 				Size page;
-				if(value == HorizontalAlignmentType.None || !this.GetPage(out page, out m))
-					return;
-				if(value == HorizontalAlignmentType.Left)
-					this.X = m.Left;
-				else if(value == HorizontalAlignmentType.Center)
-					this.X = m.Left + (page.Width - m.Left - m.Right - this.Width) / 2;
-				else
-					this.X = page.Width - m.Right - this.Width;
+				Margins m;
+				if(value != HorizontalAlignmentType.None && this.GetPage(out page, out m))
+					this.X = Place((int)value, m.Left, m.Right, page.Width, this.Width);
 			}
 		}
 
@@ -58,17 +52,24 @@ namespace Stampa
 			set
 			{
 				this.verticalAlignment = value;
-				Margins m;
 				Size page;
-				if(value == VerticalAlignmentType.None || !this.GetPage(out page, out m))
-					return;
-				if(value == VerticalAlignmentType.Top)
-					this.Y = m.Top;
-				else if(value == VerticalAlignmentType.Middle)
-					this.Y = m.Top + (page.Height - m.Top - m.Bottom - this.Height) / 2;
-				else
-					this.Y = page.Height - m.Bottom - this.Height;
+				Margins m;
+				if(value != VerticalAlignmentType.None && this.GetPage(out page, out m))
+					this.Y = Place((int)value, m.Top, m.Bottom, page.Height, this.Height);
 			}
+		}
+
+		/// <summary>
+		/// The place along one side of the page for an alignment of 1 (left, top), 2 (centre,
+		/// middle) or 3 (right, bottom) between the margins.
+		/// </summary>
+		private static int Place(int alignment, int before, int after, int page, int size)
+		{
+			if(alignment == 1)
+				return before;
+			if(alignment == 2)
+				return before + (page - before - after - size) / 2;
+			return page - after - size;
 		}
 
 		/// <summary>

@@ -24,6 +24,8 @@ namespace StampaDesigner.Tests
 				Assert.Contains("The provided license key is not valid", message);
 				Assert.False(license.Licensed);
 			}
+			// The dialog keeps a refused key beside the program too; it is dropped again.
+			System.IO.File.Delete(System.IO.Path.Combine(Application.StartupPath, "key.txt"));
 		}
 	}
 }
