@@ -254,8 +254,8 @@ namespace StampaDesigner
 				foreach(string line in File.ReadAllLines(SettingsPath))
 				{
 					int i = line.IndexOf('=');
-					string key = i > 0 ? line.Substring(0, i) : line;
-					if(settings.Contains(key))
+					string key = i > 0 ? line.Substring(0, i) : null;
+					if(key != null && settings.Contains(key))
 						settings[key] = Convert.ChangeType(line.Substring(i + 1), settings[key].GetType(), CultureInfo.InvariantCulture);
 				}
 			return settings;
