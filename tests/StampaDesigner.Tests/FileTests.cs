@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -77,6 +78,24 @@ namespace StampaDesigner.Tests
 			string[] FirstCells(XmlNode sequence) => sequence.SelectNodes(".//fo:table-body/fo:table-row/fo:table-cell[1]", ns).Cast<XmlNode>().Select(n => n.InnerText).ToArray();
 			Assert.Equal(new[] { "North", "South", "East", "West", "" }, FirstCells(sequences[1]));
 			Assert.Equal(new[] { "Centre", "", "", "" }, FirstCells(sequences[2]));
+		}
+
+		[Fact]
+		public void ThePrintPreviewPrintsAPageForEachPageOfRowsAndThePaneShowsTheFirstRowsAgain()
+		{
+			MainFrame frame = Helpers.NewFrame(Helpers.Template);
+			ReportDocument report = ContainerOf(frame).Document;
+			StyledTable table = (StyledTable)((Section)report.Sections[1]).Objects[0];
+			PreviewPrintController controller = new PreviewPrintController();
+			report.PrintController = controller;
+
+			report.Print();
+			Assert.Equal(4, controller.GetPreviewPageInfo().Length);
+			Assert.Equal("Centre", table.DisplayData.Rows[0][0]);
+
+			Helpers.WhileShown("PrintPreviewDialog", form => form.Close(),
+				() => Helpers.Call(frame, "printPreviewItem_Click", null, System.EventArgs.Empty));
+			Assert.Equal("North", table.DisplayData.Rows[0][0]);
 		}
 
 		[Fact]
