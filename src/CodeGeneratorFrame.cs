@@ -61,14 +61,14 @@ namespace StampaDesigner
 			sb.Append("// non-absolute paths are used as relative to your application startup folder\r\n");
 
 			// With no file name, the sample points at "myReport.xml". Otherwise the name is placed
-			// between the quotes as it stands.
+			// between the quotes with each backslash doubled, as a C# literal needs.
 			if (filename == null || filename == String.Empty)
 			{
 				sb.Append("report.setXML(\"myReport.xml\");");
 			}
 			else
 			{
-				sb.Append("report.setXML(\"" + filename + "\");");
+				sb.Append("report.setXML(\"" + filename.Replace("\\", "\\\\") + "\");");
 			}
 			sb.Append("\r\n");
 
@@ -355,7 +355,7 @@ namespace StampaDesigner
 						sb.Append("\r\n\r\n");
 						sb.Append("' setting timeline data for " + o.Name);
 						sb.Append("\r\n");
-						sb.Append("' Dim timelinePoints (1) As Stampa.TimelinePoint");
+						sb.Append("' Dim timelinePoints (0) As Stampa.TimelinePoint");
 						sb.Append("\r\n");
 						sb.Append("' timelinePoints(0) = New Stampa.TimelinePoint");
 						sb.Append("\r\n");
@@ -365,7 +365,7 @@ namespace StampaDesigner
 						sb.Append("\r\n");
 						sb.Append("' ");
 						sb.Append("\r\n");
-						sb.Append("' Dim timelinePeriods (1) As Stampa.TimelinePeriod");
+						sb.Append("' Dim timelinePeriods (0) As Stampa.TimelinePeriod");
 						sb.Append("\r\n");
 						sb.Append("' timelinePeriods(0) = New Stampa.TimelinePeriod");
 						sb.Append("\r\n");

@@ -552,7 +552,13 @@ namespace StampaDesigner
 				string sectionName = (section.Name != String.Empty)
 					? String.Format("Section {0}", section.Name)
 					: String.Format("Section {0}", e.Index + 1);
-				e.Graphics.DrawString(sectionName , e.Font, new SolidBrush(e.ForeColor), textRectangle, stringFormat);
+				SolidBrush brush = new SolidBrush(e.ForeColor);
+				e.Graphics.DrawString(sectionName , e.Font, brush, textRectangle, stringFormat);
+
+				brush.Dispose();
+				stringFormat.Dispose();
+				g.Dispose();
+				image.Dispose();
 
 
 

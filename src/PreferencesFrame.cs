@@ -63,6 +63,8 @@ namespace StampaDesigner
 			showParameterFormOnPreviewBox.Checked = (bool)settings["showParameterFormOnPrintPreview"];
 			showParameterFormOnExportBox.Checked = (bool)settings["showParameterFormOnExport"];
 			showGridBox.Checked = (bool)settings["showGrid"];
+			// Checked may be unchanged, so the fields are enabled to match here too.
+			showGridBox_CheckedChanged(this, EventArgs.Empty);
 			// Must be a boxed int from 2 to 32, the range set in the designer, or assigning Value
 			// throws.
 			gridSizeField.Value = (int)settings["gridSize"];
@@ -513,6 +515,7 @@ namespace StampaDesigner
 			{
 				defaultDocumentRootField.Text = dialog.SelectedPath;
 			}
+			dialog.Dispose();
 		}
 	}
 }

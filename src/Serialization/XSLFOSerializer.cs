@@ -101,6 +101,8 @@ namespace StampaDesigner.Serialization
 				}
 			}
 				xtw.WriteStartElement("fo:region-body");
+				// The name that every page sequence's flow names.
+				xtw.WriteAttributeString("region-name", "PageBody");
 				xtw.WriteEndElement();
 				xtw.WriteEndElement();
 			xtw.WriteEndElement();
@@ -406,12 +408,11 @@ namespace StampaDesigner.Serialization
 					{
 						// Example: Height 200, CellHeight 20, a header and 3 data rows give 4
 						// filled rows and 200 - 80 = 120 px left. 120 / 21 = 5, and the loop
-						// writes 6 empty rows. Integer division truncates toward zero, so up to
-						// -20 px left still gives 0 and one row.
+						// writes 5 empty rows; with no space left it writes none.
 						int notEmptyRows = table.DrawHeader ? dt.Rows.Count + 1 : dt.Rows.Count;
 						int remainingSpace = table.Height - (notEmptyRows) * (table.CellHeight);
 						int maxRows = remainingSpace / (table.CellHeight + 1);
-						for (int i = 0; i <= maxRows; i++)
+						for (int i = 0; i < maxRows; i++)
 						{
 							xtw.WriteStartElement("fo:table-row");
 							for (int j = 0; j < table.Columns.Length; j++)

@@ -76,8 +76,9 @@ namespace StampaDesigner.Tests
 			Assert.EndsWith("logo.png')", ((XmlElement)sequences[0].SelectSingleNode(".//fo:external-graphic", ns)).GetAttribute("src"));
 
 			string[] FirstCells(XmlNode sequence) => sequence.SelectNodes(".//fo:table-body/fo:table-row/fo:table-cell[1]", ns).Cast<XmlNode>().Select(n => n.InnerText).ToArray();
-			Assert.Equal(new[] { "North", "South", "East", "West", "" }, FirstCells(sequences[1]));
-			Assert.Equal(new[] { "Centre", "", "", "" }, FirstCells(sequences[2]));
+			Assert.Equal(new[] { "North", "South", "East", "West" }, FirstCells(sequences[1]));
+			Assert.Equal(new[] { "Centre", "", "" }, FirstCells(sequences[2]));
+			Assert.Equal(((XmlElement)master.SelectSingleNode("fo:region-body", ns)).GetAttribute("region-name"), ((XmlElement)sequences[3].SelectSingleNode("fo:flow", ns)).GetAttribute("flow-name"));
 		}
 
 		[Fact]
@@ -108,15 +109,15 @@ namespace StampaDesigner.Tests
 			ReportDocument report = new ReportDocument();
 			report.setXML(file);
 
-			CodeGeneratorFrame wizard = new CodeGeneratorFrame(report, "my.xml");
+			CodeGeneratorFrame wizard = new CodeGeneratorFrame(report, @"C:\reports\my.xml");
 			string cs = Helpers.Field<RichTextBox>(wizard, "csharpBox").Text;
 			string vb = Helpers.Field<RichTextBox>(wizard, "vbBox").Text;
 
-			foreach(string call in new[] { "report.setXML(\"my.xml\");", "parameters[\"customer\"] = ", "AddPicture(\"logo\"", "AddBarcode(\"code\"",
+			foreach(string call in new[] { @"report.setXML(""C:\\reports\\my.xml"");", "parameters[\"customer\"] = ", "AddPicture(\"logo\"", "AddBarcode(\"code\"",
 				"AddMapData(\"map\"", "SetChartCategories(\"chart\"", "AddTimelineData(\"time\"", "AddData(\"orders\", dataTable);" })
 				Assert.Contains(call, cs);
 			Assert.Single(cs.Split('\n'), l => l.Contains("AddData("));
-			foreach(string call in new[] { "report.setXML(\"my.xml\")\r", "parameters.Add(\"customer\", ", "AddPicture(\"logo\", myBitmap, False)",
+			foreach(string call in new[] { @"report.setXML(""C:\reports\my.xml"")" + "\r", "parameters.Add(\"customer\", ", "AddPicture(\"logo\", myBitmap, False)",
 				"AddData(\"orders\", dataTable)\r" })
 				Assert.Contains(call, vb);
 		}
