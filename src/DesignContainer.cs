@@ -42,8 +42,8 @@ namespace StampaDesigner
 			// OwnerDrawVariable is needed for MeasureItem to be raised, which sets the 80-pixel
 			// row height.
 			this.sectionListBox.DrawMode = DrawMode.OwnerDrawVariable;
-			this.sectionListBox.MeasureItem += new MeasureItemEventHandler(sectionComboBox_MeasureItem);
-			this.sectionListBox.DrawItem += new DrawItemEventHandler(sectionComboBox_DrawItem);
+			this.sectionListBox.MeasureItem += new MeasureItemEventHandler(sectionListBox_MeasureItem);
+			this.sectionListBox.DrawItem += new DrawItemEventHandler(sectionListBox_DrawItem);
 			this.sectionListBox.Parent = this;
 			this.sectionListBox.Visible = false;
 			this.sectionListBox.BorderStyle = BorderStyle.FixedSingle;
@@ -70,7 +70,7 @@ namespace StampaDesigner
 			this.designPane.SetObjects( this.Sections[this.sectionIndex].Objects, this.theDocument.DefaultPageSettings);
 			this.shownSection = this.CurrentSection;
 
-			this.sectionCounter.Maximum = (decimal)this.Sections.Length;
+			this.sectionCounter.Maximum = this.Sections.Length;
 
 		}
 
@@ -392,7 +392,7 @@ namespace StampaDesigner
 		{
 			Stampa.Section newSection = new Stampa.Section(theDocument);
 			theDocument.Sections.Add(newSection);
-			this.sectionCounter.Maximum = (decimal)this.Sections.Length;
+			this.sectionCounter.Maximum = this.Sections.Length;
 			this.SelectSection(newSection);
 		}
 
@@ -409,7 +409,7 @@ namespace StampaDesigner
 			int i = sectionIndex>0 ? sectionIndex-1 : 0;
 
 			this.SelectSection((Stampa.Section)theDocument.Sections[i]);
-			this.sectionCounter.Maximum = (decimal)this.Sections.Length;
+			this.sectionCounter.Maximum = this.Sections.Length;
 		}
 
 
@@ -420,7 +420,7 @@ namespace StampaDesigner
 			theDocument.Sections.Insert(sectionIndex,newSection);
 			// Maximum is raised before SelectSection sets the counter's Value, since a
 			// NumericUpDown throws when Value exceeds Maximum.
-			this.sectionCounter.Maximum = (decimal)this.Sections.Length;
+			this.sectionCounter.Maximum = this.Sections.Length;
 
 			this.SelectSection(newSection);
 		}
@@ -430,7 +430,7 @@ namespace StampaDesigner
 			Stampa.Section newSection = new Stampa.Section(theDocument);
 
 			theDocument.Sections.Insert(sectionIndex+1,newSection);
-			this.sectionCounter.Maximum = (decimal)this.Sections.Length;
+			this.sectionCounter.Maximum = this.Sections.Length;
 
 			this.SelectSection(newSection);
 
@@ -441,7 +441,7 @@ namespace StampaDesigner
 			Stampa.Section newSection = new Stampa.Section(theDocument);
 
 			theDocument.Sections.Insert(0,newSection);
-			this.sectionCounter.Maximum = (decimal)this.Sections.Length;
+			this.sectionCounter.Maximum = this.Sections.Length;
 
 			this.SelectSection(newSection);
 
@@ -500,7 +500,7 @@ namespace StampaDesigner
 		}
 
 
-		private void sectionComboBox_MeasureItem(object sender, MeasureItemEventArgs e)
+		private void sectionListBox_MeasureItem(object sender, MeasureItemEventArgs e)
 		{
 			// 80 pixels fits the 70-pixel thumbnail drawn 5 pixels below the row top; 230 stays
 			// inside the 232-pixel list.
@@ -508,7 +508,7 @@ namespace StampaDesigner
 			e.ItemWidth = 230;
 		}
 
-		private void sectionComboBox_DrawItem(object sender, DrawItemEventArgs e)
+		private void sectionListBox_DrawItem(object sender, DrawItemEventArgs e)
 		{
 			e.DrawBackground();
 
