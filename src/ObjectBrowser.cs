@@ -156,7 +156,7 @@ namespace StampaDesigner
 					Stampa.PictureBox pb = (Stampa.PictureBox)cp;
 					// Example: Name "logo" and ImageFile "a.png" give "Picture [logo :: a.png]".
 					// An empty Name gives "Picture [a.png]".
-					string ctrlName = ((ICustomPaint)pb).Name == String.Empty ? "" : ((ICustomPaint)pb).Name;
+					string ctrlName = pb.Name == String.Empty ? "" : pb.Name;
 					ctrlName += pb.ImageFile == null ? "" : 
 						ctrlName == String.Empty ? pb.ImageFile :
 						" :: " + pb.ImageFile;
@@ -166,7 +166,7 @@ namespace StampaDesigner
 				else if(cp is ChartBox)
 				{
 					ChartBox cb = (ChartBox)cp;
-					theNode.Text = "Chart [" + ((ICustomPaint)cb).Name + "]";
+					theNode.Text = "Chart [" + cb.Name + "]";
 					theNode.ImageIndex = theNode.SelectedImageIndex = 5;
 				}
 				else if(cp is StyledTable)
@@ -181,7 +181,7 @@ namespace StampaDesigner
 				else if(cp is Timeline)
 				{
 					Timeline tl = (Timeline)cp;
-					theNode.Text = "Timeline [" + ((ICustomPaint)tl).Name + "]";
+					theNode.Text = "Timeline [" + tl.Name + "]";
 					theNode.ImageIndex = theNode.SelectedImageIndex = 8;
 				}
 				else if(cp is Line)
@@ -202,13 +202,13 @@ namespace StampaDesigner
 				else if(cp is Barcode)
 				{
 					Barcode bc = (Barcode)cp;
-					theNode.Text = "Barcode [" + ((ICustomPaint)bc).Name + "]";
+					theNode.Text = "Barcode [" + bc.Name + "]";
 					theNode.ImageIndex = theNode.SelectedImageIndex = 12;
 				}
 				else if(cp is Map)
 				{
 					Map mp = (Map)cp;
-					theNode.Text = "Map [" + ((ICustomPaint)mp).Name + "]";
+					theNode.Text = "Map [" + mp.Name + "]";
 					theNode.ImageIndex = theNode.SelectedImageIndex = 13;
 				}
 			}
