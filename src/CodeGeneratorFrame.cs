@@ -16,7 +16,7 @@ namespace StampaDesigner
 		private TabPage csharpPage;
 		private TabPage vbPage;
 		private RichTextBox csharpBox;
-		private Button okButton;
+		private Button closeButton;
 		private RichTextBox vbBox;
 
 		private Stampa.ReportDocument report = null;
@@ -478,7 +478,7 @@ namespace StampaDesigner
 			this.csharpPage = new System.Windows.Forms.TabPage();
 			this.csharpBox = new System.Windows.Forms.RichTextBox();
 			this.vbPage = new System.Windows.Forms.TabPage();
-			this.okButton = new System.Windows.Forms.Button();
+			this.closeButton = new System.Windows.Forms.Button();
 			this.vbBox = new System.Windows.Forms.RichTextBox();
 			this.tabControl.SuspendLayout();
 			this.csharpPage.SuspendLayout();
@@ -527,15 +527,15 @@ namespace StampaDesigner
 			this.vbPage.TabIndex = 1;
 			this.vbPage.Text = "VB Code";
 			// 
-			// okButton
+			// closeButton
 			// 
-			this.okButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
-			this.okButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.okButton.Location = new System.Drawing.Point(580, 452);
-			this.okButton.Name = "okButton";
-			this.okButton.Size = new System.Drawing.Size(64, 23);
-			this.okButton.TabIndex = 1;
-			this.okButton.Text = "Close";
+			this.closeButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+			this.closeButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.closeButton.Location = new System.Drawing.Point(580, 452);
+			this.closeButton.Name = "closeButton";
+			this.closeButton.Size = new System.Drawing.Size(64, 23);
+			this.closeButton.TabIndex = 1;
+			this.closeButton.Text = "Close";
 			// 
 			// vbBox
 			// 
@@ -552,9 +552,9 @@ namespace StampaDesigner
 			// CodeGeneratorFrame
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 14);
-			this.CancelButton = this.okButton;
+			this.CancelButton = this.closeButton;
 			this.ClientSize = new System.Drawing.Size(648, 481);
-			this.Controls.Add(this.okButton);
+			this.Controls.Add(this.closeButton);
 			this.Controls.Add(this.tabControl);
 			this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
