@@ -444,9 +444,7 @@ namespace StampaDesigner.Serialization
 		/// </summary>
 		private int Convert(int size)
 		{
-			int returnVal = 0;
-			returnVal = (int)(size * 0.72);
-			return returnVal;
+			return (int)(size * 0.72);
 
 		}
 	}
